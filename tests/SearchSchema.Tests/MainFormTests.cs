@@ -69,9 +69,9 @@ namespace SearchSchema.Tests
             return form;
         }
 
-        static object Raise(Control control, string method, params object[] args)
+        static void Raise(Control control, string method, params object[] args)
         {
-            return control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, args);
+            control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, args);
         }
 
         [Fact]
