@@ -36,11 +36,12 @@ void Serve(TcpClient client)
 			(byte type, byte[] data) = Receive(stream);
 			MemoryStream reply = new MemoryStream();
 			BinaryWriter w = new BinaryWriter(reply);
+			// PRELOGIN: VERSION 15.0.2000, ENCRYPTION not supported (no TLS), INSTOPT, THREADID, MARS off
 			if (type == 0x12)
 				w.Write([0, 0, 26, 0, 6, 1, 0, 32, 0, 1, 2, 0, 33, 0, 1, 3, 0, 34, 0, 0, 4, 0, 34, 0, 1, 0xFF, 15, 0, 7, 208, 0, 0, 2, 0, 0]);
 			else if (type == 0x10)
 				pg = Login(w, data);
-			else if (type == 0x01)
+			else if (type == 0x01) // SQL batch: ALL_HEADERS, then the text
 				Query(w, pg!, Encoding.Unicode.GetString(data, BitConverter.ToInt32(data, 0), data.Length - BitConverter.ToInt32(data, 0)), []);
 			else if (type == 0x03)
 				Rpc(w, pg!, data);
