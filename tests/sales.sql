@@ -2,7 +2,7 @@
 DO $$ BEGIN
 	IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'sa') THEN CREATE ROLE sa LOGIN SUPERUSER; END IF;
 END $$;
-DROP SCHEMA IF EXISTS sys CASCADE; -- the stand-in makes its catalog anew
+DROP SCHEMA IF EXISTS sys, "INFORMATION_SCHEMA" CASCADE; -- the stand-in makes its catalog anew
 ALTER ROLE sa PASSWORD 'Sales-2026';
 DROP DATABASE IF EXISTS "Sales" WITH (FORCE);
 CREATE DATABASE "Sales" OWNER sa;

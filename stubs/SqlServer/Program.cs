@@ -149,11 +149,13 @@ void Rpc(BinaryWriter w, NpgsqlConnection pg, byte[] data)
 	Query(w, pg, parameters[0].Value, parameters.Skip(2));
 }
 
-// Runs the statement on PostgreSQL, with LIKE ignoring case as SQL Server's default collation does and the
-// aliases after AS kept as they are written, and sends every column back as nvarchar(max).
+// Runs the statement on PostgreSQL, with LIKE ignoring case as SQL Server's default collation does, the
+// aliases after AS kept as they are written and INFORMATION_SCHEMA read from catalog.sql's views of the
+// user's schemas, and sends every column back as nvarchar(max).
 void Query(BinaryWriter w, NpgsqlConnection pg, string sql, IEnumerable<(string Name, string Value)> parameters)
 {
 	sql = Regex.Replace(Regex.Replace(sql, @"\bLIKE\b", "ILIKE"), @"\bAS (\w+)", "AS \"$1\"");
+	sql = Regex.Replace(sql, @"\bINFORMATION_SCHEMA\.", "\"INFORMATION_SCHEMA\".");
 	try
 	{
 		using NpgsqlCommand command = new NpgsqlCommand(sql, pg);

@@ -14,10 +14,16 @@ UNION ALL SELECT o.oid, o.conname::text, CASE o.contype WHEN 'f' THEN 'F' WHEN '
 	FROM pg_constraint o WHERE o.contype IN ('f', 'c', 'p', 'u')
 UNION ALL SELECT d.oid, 'DF_' || c.relname || '_' || a.attname, 'D', c.relnamespace, pg_get_expr(d.adbin, d.adrelid)
 	FROM pg_attrdef d JOIN pg_class c ON c.oid = d.adrelid JOIN pg_attribute a ON a.attrelid = d.adrelid AND a.attnum = d.adnum;
-CREATE VIEW sys.userobjects AS SELECT * FROM sys.allobjects
-	WHERE uid IN (SELECT oid FROM pg_namespace WHERE nspname !~ '^pg_' AND nspname NOT IN ('information_schema', 'sys'));
+CREATE VIEW sys.userschemas AS SELECT oid, nspname::text AS name FROM pg_namespace
+	WHERE nspname !~ '^pg_' AND nspname NOT IN ('information_schema', 'INFORMATION_SCHEMA', 'sys');
+CREATE VIEW sys.userobjects AS SELECT * FROM sys.allobjects WHERE uid IN (SELECT oid FROM sys.userschemas);
 CREATE VIEW sys.sysobjects AS SELECT id, name, type, uid FROM sys.userobjects;
 CREATE VIEW sys.syscomments AS SELECT id, text, 0 AS encrypted FROM sys.userobjects WHERE text IS NOT NULL;
 CREATE FUNCTION sys.schema_name(oid) RETURNS text LANGUAGE sql STABLE AS 'SELECT nspname::text FROM pg_namespace WHERE oid = $1';
 CREATE FUNCTION sys.object_name(oid) RETURNS text LANGUAGE sql STABLE AS 'SELECT name FROM sys.allobjects WHERE id = $1';
 CREATE OPERATOR sys.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
+CREATE SCHEMA "INFORMATION_SCHEMA";
+CREATE VIEW "INFORMATION_SCHEMA".tables AS SELECT * FROM information_schema.tables
+	WHERE table_schema IN (SELECT name FROM sys.userschemas);
+CREATE VIEW "INFORMATION_SCHEMA".columns AS SELECT * FROM information_schema.columns
+	WHERE table_schema IN (SELECT name FROM sys.userschemas);
