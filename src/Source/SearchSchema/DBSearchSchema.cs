@@ -67,9 +67,9 @@ namespace SearchSchema
 
 		#endregion
 
-		public DBSearchSchema(SqlConnectionStringBuilder connBuiler)
+		public DBSearchSchema(SqlConnectionStringBuilder connBuilder)
 		{
-			this.sqlConnectionStringBuilder = connBuiler;
+			this.sqlConnectionStringBuilder = connBuilder;
 		}
 
 		public void ChangeDatabase(string databaseName)
