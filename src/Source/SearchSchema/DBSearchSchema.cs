@@ -97,27 +97,23 @@ namespace SearchSchema
 			sqlConnectionStringBuilder.InitialCatalog = databaseName;
 			string keywordValue = keyword ?? string.Empty;
 
-			SqlDataAdapter sqlConnection;
-			string sqlStr;
+			SqlDataAdapter adapter;
 			using (SqlConnection conn = new SqlConnection(sqlConnectionStringBuilder.ConnectionString))
 			{
 				if (searchObjectNames)
 				{
-					sqlStr = SEARCH_OBJECTS;
-					sqlConnection = new SqlDataAdapter(sqlStr, conn);
-					sqlConnection.SelectCommand.Parameters.AddWithValue("@keyword", keywordValue);
-					sqlConnection.Fill(dsResult, "RESULTS");
+					adapter = new SqlDataAdapter(SEARCH_OBJECTS, conn);
+					adapter.SelectCommand.Parameters.AddWithValue("@keyword", keywordValue);
+					adapter.Fill(dsResult, "RESULTS");
 				}
 
-				sqlStr = SEARCH_TABLE;
-				sqlConnection = new SqlDataAdapter(sqlStr, conn);
-				sqlConnection.SelectCommand.Parameters.AddWithValue("@keyword", keywordValue);
-				sqlConnection.Fill(dsResult, "RESULTS");
+				adapter = new SqlDataAdapter(SEARCH_TABLE, conn);
+				adapter.SelectCommand.Parameters.AddWithValue("@keyword", keywordValue);
+				adapter.Fill(dsResult, "RESULTS");
 
-				sqlStr = SEARCH_DEFINITION;
-				sqlConnection = new SqlDataAdapter(sqlStr, conn);
-				sqlConnection.SelectCommand.Parameters.AddWithValue("@keyword", keywordValue);
-				sqlConnection.Fill(dsResult, "RESULTS");
+				adapter = new SqlDataAdapter(SEARCH_DEFINITION, conn);
+				adapter.SelectCommand.Parameters.AddWithValue("@keyword", keywordValue);
+				adapter.Fill(dsResult, "RESULTS");
 			}
 			return dsResult;
 		}
