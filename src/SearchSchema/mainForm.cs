@@ -457,13 +457,13 @@ namespace SearchSchema
 
             // Filter drop down for Schema
             distinctTable = table.DefaultView.ToTable(true, "_SCHEMA");
-            List<string> schemaType = new List<string>();
-            schemaType.Add("< All Schemas >");
+            List<string> schemaList = new List<string>();
+            schemaList.Add("< All Schemas >");
             foreach (DataRow dr in distinctTable.Rows)
             {
-                schemaType.Add(dr[0].ToString());
+                schemaList.Add(dr[0].ToString());
             }
-            cboSchemaFilter.DataSource = schemaType;
+            cboSchemaFilter.DataSource = schemaList;
         }
         #endregion
 
